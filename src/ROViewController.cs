@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.Common.Utility;
+using Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.Common.View.Controls;
 using Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.Common.View.Controls.StatusBar;
 using Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.Service;
 using Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.Service.Impl;

@@ -66,7 +66,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window.Proper
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to An invalid operation occurred on a null object {0]..
+        ///   Looks up a localized string similar to An invalid operation occurred on a null object {0}.
         /// </summary>
         internal static string InvalidOperationException_ObjectAccessNull {
             get {
@@ -80,6 +80,24 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window.Proper
         internal static string InvalidOperationException_UnableToFindObject {
             get {
                 return ResourceManager.GetString("InvalidOperationException_UnableToFindObject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Batch server is not responding.
+        /// </summary>
+        internal static string ServerDown_StatusMsg {
+            get {
+                return ResourceManager.GetString("ServerDown_StatusMsg", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Train.
+        /// </summary>
+        internal static string TrainName_ColumnHeader {
+            get {
+                return ResourceManager.GetString("TrainName_ColumnHeader", resourceCulture);
             }
         }
     }
