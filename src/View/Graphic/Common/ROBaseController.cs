@@ -276,22 +276,25 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Graphic.Commo
         /// </summary>
         private void ShowGrid()
         {
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryRoot + "\\" + columnWidthRegEntry))
+            if (dataGrid.Columns.Count < roGridViewModel.ColumnCount)
             {
-                while (dataGrid.Columns.Count < roGridViewModel.ColumnCount)
+                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(RegistryRoot + "\\" + columnWidthRegEntry))
                 {
-                    int column = dataGrid.Columns.Count;
-                    DataGridTextColumn gridColumn = new DataGridTextColumn
+                    while (dataGrid.Columns.Count < roGridViewModel.ColumnCount)
                     {
-                        Header = column == 0 ? Resources.TrainName_ColumnHeader : column.ToString(),
-                        Binding = new Binding("[" + column + "]")
-                    };
-                    object width = key == null ? null : key.GetValue(column.ToString());
-                    if (width != null)
-                    {
-                        gridColumn.Width = Convert.ToDouble(width);
+                        int column = dataGrid.Columns.Count;
+                        DataGridTextColumn gridColumn = new DataGridTextColumn
+                        {
+                            Header = column == 0 ? Resources.TrainName_ColumnHeader : column.ToString(),
+                            Binding = new Binding("[" + column + "]")
+                        };
+                        object width = key == null ? null : key.GetValue(column.ToString());
+                        if (width != null)
+                        {
+                            gridColumn.Width = Convert.ToDouble(width);
+                        }
+                        dataGrid.Columns.Add(gridColumn);
                     }
-                    dataGrid.Columns.Add(gridColumn);
                 }
             }
             for (int column = 0; column < dataGrid.Columns.Count; column++)
