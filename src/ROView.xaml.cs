@@ -274,9 +274,17 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
                     Byte[] rgn;
                     try
                     {
-                        // Any exception here, including one from the wait, falls back to an empty
-                        // group list. That suspends the preload.
-                        isMutexLocked = preloadMutex.WaitOne(PreloadMutexWaitTimeout);
+                        // Any other exception here falls back to an empty group list. That
+                        // suspends the preload.
+                        try
+                        {
+                            isMutexLocked = preloadMutex.WaitOne(PreloadMutexWaitTimeout);
+                        }
+                        catch (AbandonedMutexException)
+                        {
+                            // The wait still acquired the mutex, so finally must release it.
+                            isMutexLocked = true;
+                        }
                         if (isMutexLocked)
                             rgn = BatchDataHelper.GetAllRecipeGroupNumber();
                         else

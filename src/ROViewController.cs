@@ -364,12 +364,12 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
                     }
                 case ScrollDirections.RIGHT:
                     {
-                        OnOperatorKeyboardScrollLeft();
+                        OnOperatorKeyboardScrollRight();
                         break;
                     }
                 case ScrollDirections.LEFT:
                     {
-                        OnOperatorKeyboardScrollRight();
+                        OnOperatorKeyboardScrollLeft();
                         break;
                     }
             }

@@ -182,24 +182,24 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Graphic.Commo
         }
 
         /// <summary>
-        /// Moves the columns one to the left, bringing the next column on the right into view.
+        /// Scrolls one column to the left, bringing the previous column back into view.
         /// </summary>
         protected void OnOperatorKeyboardScrollLeft()
         {
             if (CanScroll)
             {
-                roGridViewModel.NextColumn();
+                roGridViewModel.PreviousColumn();
             }
         }
 
         /// <summary>
-        /// Moves the columns one to the right, bringing the previous column back into view.
+        /// Scrolls one column to the right, bringing the next column into view.
         /// </summary>
         protected void OnOperatorKeyboardScrollRight()
         {
             if (CanScroll)
             {
-                roGridViewModel.PreviousColumn();
+                roGridViewModel.NextColumn();
             }
         }
 
