@@ -181,26 +181,26 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
             isViewLoaded = true;
         }
 
-        /// <summery>
+        /// <summary>
         /// Returns a value indicating whether the controller implementation supports Operator
         /// Keydown/up actions.
-        /// <summery>
+        /// <summary>
         protected override bool SupportKeyActions
         {
             get { return true; }
         }
 
-        /// <summery>
+        /// <summary>
         /// Gets a value indicating the type of Instrument, such as Engineering in context of Readonly operation.
-        /// </summery>
+        /// </summary>
         protected override ViewType ROViewType
         {
             get { return roViewComponent.View.Type; }
         }
 
-        /// <summery>
+        /// <summary>
         /// Creates an instance of IStatusBarController object specific to the view controller.
-        /// </summery>
+        /// </summary>
         /// <returns>
         /// An IStatusBarController object.
         /// </returns>
@@ -279,11 +279,11 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
             }
         }
 
-        /// <summery>
+        /// <summary>
         /// Business logic specific to RO Operator Seq window. 
         /// Method intended to return the Default Display index corresponding
         /// to the tool button, specific to control mode of RO Operator Sequence
-        /// </summery>
+        /// </summary>
         /// <returns>
         /// An Default Display index corresponding to the tool button.
         /// </returns>
@@ -294,9 +294,9 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
 
         #region Public Methods
 
-        /// <summery>
+        /// <summary>
         /// To Initialize the RO View Controller
-        /// </summery>
+        /// </summary>
         public void Initialize()
         {
             try
@@ -375,11 +375,11 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
             }
         }
 
-        /// <summery>
+        /// <summary>
         /// This method is invoked whenever the iFix BaseModel generates ProperytyChanged event.
         /// The method intern performs the Business logic and call the respective methods according
         /// to the Property that has been changed.
-        /// </summery>
+        /// </summary>
         /// <param name="sender">
         /// Reference to the object that has raised the event
         /// </param>
@@ -416,7 +416,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
             }
         }
 
-        #endregion Events
+        #endregion Public Methods
 
         #region Execution control methods
 
