@@ -27,7 +27,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
     /// Since all the common implementation is done in common view controller, RO View Controller
     /// implements the unique implementations specific to RO View only.
     /// </summary>
-    public class ROViewController : ProductOverview.View.Graphic.Common.ROBaseController
+    public class ROViewController : ROBaseController
     {
         /// <summary>
         /// Passed by reference as the lParam of WM_COPYDATA. Field order follows the Win32
@@ -62,19 +62,19 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
         private const string HardCopyButtonItemName = "HardCopy";
 
         private string windowName = string.Empty;
-        private const string toolButtonInfoRegLocation = @"Panel\\Overview\\ButtonSetting";
+        private const string toolButtonInfoRegLocation = @"Panel\Overview\ButtonSetting";
         /// <summary>
         /// {0:D2} zero-pads the group number, for example 5 becomes "05". {1} takes the column item
         /// format name.
         /// </summary>
-        private string columnWidthRegLocation = @"Panel\\Overview\\{0:D2}\\{1}";
+        private string columnWidthRegLocation = @"Panel\Overview\{0:D2}\{1}";
         private string columnItemFormatL = "ColumnL";
         private string columnItemFormatM = "ColumnM";
         private const string sessionPropertyName = "Session";
         private const string isVisiblePropertyName = "IsVisible";
         public ROView roViewComponent = null;
         private object previousSession = null;
-        private const int defaultDisplyToolButton = 1;
+        private const int defaultDisplayToolButton = 1;
         private ServerStatus serverStatusHandler = null;
         private IntPtr parentHwnd = IntPtr.Zero;
         private const uint GA_PARENT = 1;
@@ -289,7 +289,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
         /// </returns>
         protected override int GetDefaultDisplayForToolButton()
         {
-            return defaultDisplyToolButton;
+            return defaultDisplayToolButton;
         }
 
         #region Public Methods
