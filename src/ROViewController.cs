@@ -127,8 +127,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
             //Store the window name
             this.windowName = windowName;
 
-            object content = null;
-            content = roViewComponent.FindName("roContentControl");
+            object content = roViewComponent.FindName("roContentControl");
             if (content != null && content is ContainerControlBase)
             {
                 containerControlBase = content as ContainerControlBase;
@@ -156,7 +155,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
             // grid.
             if (isViewLoaded && e.HeightChanged)
             {
-                ROView roView = (sender as ROView);
+                ROView roView = sender as ROView;
                 if (roView != null)
                 {
                     WindowSizeChanged(roView.ActualHeight);
@@ -166,7 +165,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
 
         private void ROViewComponent_Loaded(object sender, RoutedEventArgs e)
         {
-            ROView roView = (sender as ROView);
+            ROView roView = sender as ROView;
             if (roGridViewModel != null && roView != null)
             {
                 roGridViewModel.SetPossibleWindowHeight(roView.ActualHeight);
@@ -184,7 +183,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
         /// <summary>
         /// Returns a value indicating whether the controller implementation supports Operator
         /// Keydown/up actions.
-        /// <summary>
+        /// </summary>
         protected override bool SupportKeyActions
         {
             get { return true; }
@@ -259,7 +258,6 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
                                                                    InvalidOperationException_ObjectAccessNull,
                                                                    "roViewComponent"));
                 }
-                WindowSizeMode windowSizeMode = roViewComponent.WindowSizeMode;
             }
             catch (InvalidOperationException iEx)
             {
@@ -465,8 +463,6 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
         protected override void UpdateTitlebarMessage()
         {
             string titlebarMessage2 = string.Empty;
-
-            string titlebarMessage = string.Empty;
             if (dataHandlingController != null)
             {
                 // The leading space separates the comment from the preceding title text.
