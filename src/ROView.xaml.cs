@@ -271,7 +271,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
                     //P-Gen dll is a separated assemblies in local folder
                     //Factory Talk requires manual dll loading
                     LoadReferencingAssembly("Welbetor.IA.iPCS.CENTUMVP.HIS.Wrapper.PGen.dll");
-                    Byte[] rgn;
+                    Byte[] recipeGroupNumbers;
                     try
                     {
                         // Any other exception here falls back to an empty group list. That
@@ -286,13 +286,13 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
                             isMutexLocked = true;
                         }
                         if (isMutexLocked)
-                            rgn = BatchDataHelper.GetAllRecipeGroupNumber();
+                            recipeGroupNumbers = BatchDataHelper.GetAllRecipeGroupNumber();
                         else
                         {
                             Logger.SetLog(LogType.FILE_ONLY,
                                 DisplayMessage.MSGID_COMMONLOGGERID,
                                 "<Batch:ProductOverview>", "<PRELOAD> Mutex wait timeout");
-                            rgn = new Byte[0];
+                            recipeGroupNumbers = new Byte[0];
                         }
                     }
                     catch (Exception ex)
@@ -300,13 +300,13 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
                         Logger.SetExceptionLog(LogType.FILE_AND_SERVER,
                             DisplayMessage.MSGID_COMMONLOGGERID,
                             "<Batch:ProductOverview>,<PRELOAD> error", ex);
-                        rgn = new Byte[0];
+                        recipeGroupNumbers = new Byte[0];
                     }
-                    if (rgn.Length > 0)
+                    if (recipeGroupNumbers.Length > 0)
                     {
                         // Only the first group number is used, in plain decimal text: byte 3
                         // becomes "3", not "03".
-                        recipeGroupNo = rgn[0].ToString();
+                        recipeGroupNo = recipeGroupNumbers[0].ToString();
                         Logger.SetLog(LogType.FILE_ONLY,
                             DisplayMessage.MSGID_COMMONLOGGERID,
                             "<Batch:ProductOverview>", "<PRELOAD> RG" + recipeGroupNo);
