@@ -264,7 +264,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
                 Logger.SetExceptionLog(LogType.FILE_AND_SERVER, DisplayMessage.MSGID_COMMONLOGGERID,
                                        GetType().Name + MethodInfo.GetCurrentMethod().Name, iEx);
                 //throw to controller.
-                throw iEx;
+                throw;
             }
             // For example, DualScreen gives "ColumnM" and FullScreen gives "ColumnL".
             if (roViewComponent.WindowSizeMode == WindowSizeMode.DualScreen)
@@ -295,7 +295,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.HIS.Batch.ProductOverview.View.Window
         /// <summary>
         /// To Initialize the RO View Controller
         /// </summary>
-        public void Initialize()
+        public new void Initialize()
         {
             try
             {
